@@ -1,0 +1,6 @@
+namespace Nvidia.GameServices.Null
+{
+    public partial class AuthenticationData : IAuthenticationData, IValidatableData
+    {
+    }
+}
