@@ -141,9 +141,7 @@ namespace NVIDIA.UpdateService
             // file existence validation
             if (!File.Exists(nativeAssembly))
             {
-                // The two arguments are swapped relative to FileNotFoundException(message,
-                // fileName), so the message text reads "nativeAssembly".
-                throw new FileNotFoundException("nativeAssembly", "Assembly cannot be found");
+                throw new FileNotFoundException("Assembly cannot be found", nativeAssembly);
             }
 
             // loading assembly

@@ -64,10 +64,10 @@ namespace NVIDIA.UpdateService.Ops
                             VisualOpsManifestFileName);
                     }
 
-                    // If the token is cancelled before the delegate starts, StartNew never runs it
-                    // and this result is never set, so the returned task stays pending.
+                    // The delegate runs even when the token is already cancelled, so the result is
+                    // always set and a cancelled search ends with what it found.
                     tcs.SetResult(manifestPath);
-                }, cts);
+                });
             return tcs.Task;
         }
 

@@ -24,14 +24,12 @@ namespace NVIDIA.UpdateService.Updates
         public Task ScanApplicationWithCheckUpdatesAsync(CancellationTokenSource cts = null, IProgress<bool> progress = null)
         {
             if (_scanningTask != null &&
-                _scanningTask.Status == TaskStatus.Running)
+                !_scanningTask.IsCompleted)
             {
                 return _scanningTask;
             }
 
-            // No code shown completes this source, and cts and progress are not used.
-            var tcs = new TaskCompletionSource<bool>();
-            _scanningTask = tcs.Task;
+            _scanningTask = RunCheckUpdatesNow(true, cts, progress);
             return _scanningTask;
         }
 
@@ -44,20 +42,39 @@ namespace NVIDIA.UpdateService.Updates
         public Task CheckUpdatesAsync(CancellationTokenSource cts = null, IProgress<bool> progress = null)
         {
             if (_scanningTask != null &&
-                _scanningTask.Status == TaskStatus.Running)
+                !_scanningTask.IsCompleted)
             {
                 return _scanningTask;
             }
 
             if (_updatesCheckTask != null &&
-                _updatesCheckTask.Status == TaskStatus.Running)
+                !_updatesCheckTask.IsCompleted)
             {
                 return _updatesCheckTask;
             }
 
-            var tcs = new TaskCompletionSource<bool>();
-            _updatesCheckTask = tcs.Task;
+            _updatesCheckTask = RunCheckUpdatesNow(false, cts, progress);
             return _updatesCheckTask;
+        }
+
+        /// <summary>
+        ///     Runs the native check on a task that completes with whether it succeeded, or is
+        ///     cancelled through cts, and then reports completion.
+        /// </summary>
+        private Task<bool> RunCheckUpdatesNow(bool scanApplications, CancellationTokenSource cts, IProgress<bool> progress)
+        {
+            var token = cts == null ? CancellationToken.None : cts.Token;
+            return Task.Factory.StartNew(() =>
+            {
+                var returnCode = NativeMethodAccessor.ExecuteNativeMethod(() => _checkUpdates(scanApplications));
+                token.ThrowIfCancellationRequested();
+                if (progress != null)
+                {
+                    progress.Report(true);
+                }
+
+                return returnCode == ReturnCode.RETURN_CODE_OK;
+            }, token);
         }
 
         /// <summary>
