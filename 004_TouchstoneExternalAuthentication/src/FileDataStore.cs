@@ -48,8 +48,9 @@ namespace Touchstone.ExternalAuthentication
             // raise SessionRefreshed.
             _fileSystemWatcher.Path = Directory.GetParent(_filePath).FullName;
                                                
-            _fileSystemWatcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.LastAccess |
-                                              NotifyFilters.FileName;
+            // Reads are left out: each listener reloads the file, and a read that counted as a
+            // change would raise SessionRefreshed again, without end.
+            _fileSystemWatcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName;
             _fileSystemWatcher.Changed += OnChanged;
             _fileSystemWatcher.Deleted += OnChanged;
             _fileSystemWatcher.EnableRaisingEvents = true;

@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading.Tasks;
 
 using Touchstone.Infrastructure.Net.Attributes;
 using Touchstone.Infrastructure.Net.EndPoint;
@@ -19,6 +20,11 @@ namespace Touchstone.ExternalAuthentication.HttpProvider
         public int RequestTimeOut { get; set; }
 
         public EndpointScheme Scheme { get; set; }
+
+        public Task<IWebServiceResponse> RequestAsync(string requestUrl, string requestParameter, NameValueCollection header)
+        {
+            return SendRequestAsync(BuildRequest(requestUrl, requestParameter, header));
+        }
 
         private WebRequest BuildRequest(string requestUrl, string requestParameter, NameValueCollection header)
         {
@@ -37,12 +43,12 @@ namespace Touchstone.ExternalAuthentication.HttpProvider
             var uriBuilder = new UriBuilder(endPoint.HostUrl);
             switch (scheme)
             {
-                case EndpointScheme.HTTP:
+                case EndpointScheme.Http:
                     uriBuilder.Scheme = Uri.UriSchemeHttp;
                     // Port -1 drops any explicit port so the scheme's default is used.
                     uriBuilder.Port = -1;
                     break;
-                case EndpointScheme.HTTPS:
+                case EndpointScheme.Https:
                     uriBuilder.Scheme = Uri.UriSchemeHttps;
                     uriBuilder.Port = -1;
                     break;

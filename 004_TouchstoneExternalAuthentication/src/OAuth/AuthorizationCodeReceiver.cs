@@ -148,9 +148,11 @@ namespace Touchstone.ExternalAuthentication.OAuth
         /// </summary>
         public void Dispose()
         {
+            // Close, not Stop: a listener closed after its one request may still report
+            // IsListening (Mono does), and Close, unlike Stop, accepts a closed listener.
             if (Listener != null && Listener.IsListening)
             {
-                Listener.Stop();
+                Listener.Close();
             }
 
             ExternalLoginHost.ExternalLoginViewClosed -= ExternalLoginHostOnExternalLoginViewClosed;

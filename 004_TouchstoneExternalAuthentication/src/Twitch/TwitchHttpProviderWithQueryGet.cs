@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using log4net;
 using System.Reflection;
 using System.Net;
+using System.Threading.Tasks;
 
 namespace Touchstone.ExternalAuthentication.Twitch
 {
@@ -43,6 +44,14 @@ namespace Touchstone.ExternalAuthentication.Twitch
         #endregion
 
         #region Methods
+
+        /// <summary>
+        /// Sends a GET for the request url; the parameter is not sent.
+        /// </summary>
+        public Task<IWebServiceResponse> RequestAsync(string requestUrl, string requestParameter, NameValueCollection header)
+        {
+            return SendRequestAsync(BuildRequest(requestUrl, header));
+        }
 
         #region HttpWebRequest
 

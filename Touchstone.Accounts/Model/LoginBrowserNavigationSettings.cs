@@ -1,0 +1,9 @@
+using System;
+
+namespace Touchstone.Accounts.Model
+{
+    public class LoginBrowserNavigationSettings
+    {
+        public Uri Uri { get; set; }
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Threading;
+using SignInServices;
+using Touchstone.ExternalAuthentication.OAuth;
+using Touchstone.ExternalAuthentication.YouTube;
+using Xunit;
+
+namespace Touchstone.ExternalAuthentication.Tests
+{
+    [Collection("SignIn")]
+    public class YouTubeSessionTests : IDisposable
+    {
+        private static readonly string StoreFile = Path.Combine(SignInServicesFixture.ShareConnect, "2EDD4315-93F2-484E-949A-89A9BDBE8546");
+
+        private readonly SignInServicesFixture _services;
+
+        public YouTubeSessionTests(SignInServicesFixture services)
+        {
+            _services = services;
+            _services.Reset();
+        }
+
+        public void Dispose()
+        {
+            _services.Reset();
+        }
+
+        private static YoutubeSessionInformation SignIn(YoutubeSessionProvider provider, SignInAnswer answer = SignInAnswer.SignIn)
+        {
+            var host = SignInServicesFixture.LoginHost(answer);
+            return provider.AuthorizeYoutube(GfExperienceConstSettings.ConnectClientSecrets, GfExperienceConstSettings.ConnectScopes, host).Result;
+        }
+
+        [Fact]
+        public void SignsInAndStoresTheTokenEncrypted()
+        {
+            var session = SignIn(new YoutubeSessionProvider());
+
+            var token = session.Credentials.Token;
+            Assert.NotNull(token.AccessToken);
+            Assert.NotNull(token.RefreshToken);
+            Assert.Equal(3600, token.ExpiresInSeconds);
+            Assert.True(File.Exists(StoreFile));
+            Assert.DoesNotContain(token.AccessToken, File.ReadAllText(StoreFile));
+            Assert.Equal(token.AccessToken, new FileDataStore(StoreFile, true).GetAsync<UserSessionInfo>().Result.Token.AccessToken);
+        }
+
+        [Fact]
+        public void ARefusedOrClosedSignInLeavesNoCredentials()
+        {
+            Assert.Null(SignIn(new YoutubeSessionProvider(), SignInAnswer.Refuse).Credentials);
+            Assert.Null(SignIn(new YoutubeSessionProvider(), SignInAnswer.CloseWindow).Credentials);
+            Assert.False(File.Exists(StoreFile));
+        }
+
+        [Fact]
+        public void AStoredSessionLoadsWithTheChannelProfile()
+        {
+            var provider = new YoutubeSessionProvider();
+            Assert.False(provider.TryGetYouTubeSession(GfExperienceConstSettings.ConnectClientSecrets).Result);
+
+            SignIn(provider);
+            Assert.True(provider.TryGetYouTubeSession(GfExperienceConstSettings.ConnectClientSecrets).Result);
+            Assert.Equal("UC-test", provider.SessionInformation.ProfileInformation.Id);
+            Assert.Equal("Test Channel", provider.SessionInformation.ProfileInformation.Snippet.Title);
+        }
+
+        [Fact]
+        public void AnExpiredTokenIsRefreshedAndStored()
+        {
+            _services.Server.ExpiresInSeconds = 1;
+            var signedIn = SignIn(new YoutubeSessionProvider()).Credentials.Token;
+            Thread.Sleep(1500);
+
+            var provider = new YoutubeSessionProvider();
+            Assert.True(provider.TryGetYouTubeSession(GfExperienceConstSettings.ConnectClientSecrets).Result);
+            var refreshed = provider.SessionInformation.Credentials.Token;
+            Assert.NotEqual(signedIn.AccessToken, refreshed.AccessToken);
+            Assert.Equal(signedIn.RefreshToken, refreshed.RefreshToken);
+            Assert.Equal(refreshed.AccessToken, new FileDataStore(StoreFile, true).GetAsync<UserSessionInfo>().Result.Token.AccessToken);
+        }
+
+        [Fact]
+        public void ChangesAndTheRevokeAreRaised()
+        {
+            var provider = new YoutubeSessionProvider();
+            provider.RegisterYouTubeSessionChange();
+            var changed = new ManualResetEventSlim();
+            var revoked = new ManualResetEventSlim();
+            YoutubeSessionInformation changedTo = null;
+            provider.YouTubeSessionChanged += (sender, args) =>
+            {
+                changedTo = args.Data;
+                changed.Set();
+            };
+            provider.YouTubeSessionRevoked += (sender, args) => revoked.Set();
+
+            var session = SignIn(provider);
+            Wait.For(changed);
+            Assert.Equal("Test Channel", changedTo.ProfileInformation.Snippet.Title);
+
+            provider.RevokeYoutubeSession(session);
+            Wait.For(revoked);
+            Assert.False(File.Exists(StoreFile));
+        }
+    }
+}
