@@ -37,7 +37,7 @@ namespace Touchstone.ExternalAuthentication.Tests
         }
 
         /// <summary>
-        /// Removes the stored sessions.
+        /// Removes the stored sessions and gives the stand-ins back what they were told at start.
         /// </summary>
         public void Reset()
         {
@@ -48,6 +48,7 @@ namespace Touchstone.ExternalAuthentication.Tests
             }
 
             Server.ExpiresInSeconds = 3600;
+            Server.DisplayName = "TestStreamer";
         }
 
         /// <summary>

@@ -26,7 +26,6 @@ namespace Touchstone.ExternalAuthentication.Tests
 
         public void Dispose()
         {
-            _services.Server.DisplayName = "TestStreamer";
             _services.Reset();
         }
 
