@@ -1,9 +1,12 @@
 // Stand-in for the browser window of the caller's UI (IExternalLoginHost), which a library
 // caller hands in: it shows nothing. It fetches each address through the web proxy (the
-// localhost listener directly), follows redirects and raises ExternalBrowserSourceUpdated for
+// localhost listener directly, once), follows redirects and raises ExternalBrowserSourceUpdated for
 // every address it visits. It can be told to refuse the sign-in or to close the window instead.
 using System;
+using System.IO;
 using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Web;
 using Touchstone.Accounts.Model;
 using Yeast;
@@ -60,14 +63,15 @@ namespace SignInServices
             while (address != null)
             {
                 ExternalBrowserSourceUpdated(this, new EventArgs<Uri>(address));
+                if (address.IsLoopback)
+                {
+                    SendToListener(address);
+                    return;
+                }
 
                 var request = (HttpWebRequest)WebRequest.Create(address);
                 request.AllowAutoRedirect = false;
-                // A new connection each time: the listener of one sign-in closes after its one
-                // request, and a kept connection would carry the next request to it.
                 request.KeepAlive = false;
-                if (address.IsLoopback)
-                    request.Proxy = null;
 
                 HttpWebResponse response;
                 try
@@ -83,6 +87,29 @@ namespace SignInServices
                 {
                     var location = response.Headers[HttpResponseHeader.Location];
                     address = location == null ? null : new Uri(address, location);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends the redirect to the local listener once, directly: the listener closes as soon as
+        /// it has answered, and a request that retried on a reset connection would reach the
+        /// listener of the next sign-in.
+        /// </summary>
+        private static void SendToListener(Uri address)
+        {
+            using (var client = new TcpClient(address.Host, address.Port))
+            using (var stream = client.GetStream())
+            {
+                var request = Encoding.ASCII.GetBytes("GET " + address.PathAndQuery + " HTTP/1.1\r\nHost: " + address.Authority + "\r\nConnection: close\r\n\r\n");
+                stream.Write(request, 0, request.Length);
+                try
+                {
+                    new StreamReader(stream).ReadToEnd();
+                }
+                catch (IOException)
+                {
+                    // The page may be cut off when the listener closes; it is not read.
                 }
             }
         }

@@ -31,6 +31,10 @@ namespace Touchstone.ExternalAuthentication.Tests
 
         public SignInServicesFixture()
         {
+            // The sessions block pool threads on requests that the pool itself completes, and
+            // every request goes to the one proxy: room for both, as a caller would give them.
+            ThreadPool.SetMinThreads(32, 32);
+            ServicePointManager.DefaultConnectionLimit = 32;
             WebRequest.DefaultWebProxy = new WebProxy(Server.ProxyAddress);
             ServicePointManager.ServerCertificateValidationCallback =
                 (sender, certificate, chain, errors) => certificate.GetCertHashString() == Server.Certificate.GetCertHashString();
