@@ -70,9 +70,17 @@ namespace Nvidia.GameServices.Tests
                 Singletons.ServiceManager = null;
             }
 
+            var localAppData = Environment.GetEnvironmentVariable("LocalAppData");
             Environment.SetEnvironmentVariable("LocalAppData", "/tmp/local");
-            Assert.Equal(@"/tmp/local\NVIDIA\BRINONO", Singletons.ExpandedJarvisStateFolderPath);
-            Assert.Equal(System.IO.Path.Combine(@"/tmp/local\NVIDIA\BRINONO", "persistedTokens.bin"), Singletons.FullPersistedTokensFilePath);
+            try
+            {
+                Assert.Equal(@"/tmp/local\NVIDIA\BRINONO", Singletons.ExpandedJarvisStateFolderPath);
+                Assert.Equal(System.IO.Path.Combine(@"/tmp/local\NVIDIA\BRINONO", "persistedTokens.bin"), Singletons.FullPersistedTokensFilePath);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LocalAppData", localAppData);
+            }
         }
     }
 }
