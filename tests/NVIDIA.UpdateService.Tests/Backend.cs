@@ -52,6 +52,7 @@ namespace NVIDIA.UpdateService.Tests
         public void Dispose()
         {
             ((IDisposable)Methods).Dispose();
+            Environment.SetEnvironmentVariable("JALDEVIO_STANDIN_FOLDER", null);
             Directory.Delete(Folder, true);
         }
     }
