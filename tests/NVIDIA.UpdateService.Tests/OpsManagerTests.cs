@@ -19,32 +19,40 @@ namespace NVIDIA.UpdateService.Tests
             File.WriteAllText(Path.Combine(ready, "manifest.xml"), "<manifest/>");
             File.Delete(Path.Combine(pending, "manifest.xml"));
 
-            using (var backend = new Backend(applications: "ready\t" + ready + "\nplain\npending\t" + pending + "\n"))
+            try
             {
-                var ops = new OpsManager(backend.Methods);
-                Assert.Empty((IList<string>)ops.GetScannedApplicationList().Result);
+                using (var backend = new Backend(applications: "ready\t" + ready + "\nplain\npending\t" + pending + "\n"))
+                {
+                    var ops = new OpsManager(backend.Methods);
+                    Assert.Empty((IList<string>)ops.GetScannedApplicationList().Result);
 
-                var progress = new Progress();
-                ops.ScanApplications(progress).Wait();
-                Assert.Equal(new[] { true }, progress.Reports);
-                Assert.Equal(new[] { "ready", "plain", "pending" }, (IList<string>)ops.GetScannedApplicationList().Result);
+                    var progress = new Progress();
+                    ops.ScanApplications(progress).Wait();
+                    Assert.Equal(new[] { true }, progress.Reports);
+                    Assert.Equal(new[] { "ready", "plain", "pending" }, (IList<string>)ops.GetScannedApplicationList().Result);
 
-                Assert.Equal(Path.Combine(ready, "manifest.xml"), ops.LocateVopsManifest("ready", CancellationToken.None).Result);
-                Assert.Equal(string.Empty, ops.LocateVopsManifest("plain", CancellationToken.None).Result);
-                Assert.Equal(string.Empty, ops.LocateVopsManifest("unknown", CancellationToken.None).Result);
+                    Assert.Equal(Path.Combine(ready, "manifest.xml"), ops.LocateVopsManifest("ready", CancellationToken.None).Result);
+                    Assert.Equal(string.Empty, ops.LocateVopsManifest("plain", CancellationToken.None).Result);
+                    Assert.Equal(string.Empty, ops.LocateVopsManifest("unknown", CancellationToken.None).Result);
 
-                var located = ops.LocateVopsManifest("pending", CancellationToken.None);
-                Thread.Sleep(1500);
-                Assert.False(located.IsCompleted);
-                File.WriteAllText(Path.Combine(pending, "manifest.xml"), "<manifest/>");
-                Assert.Equal(Path.Combine(pending, "manifest.xml"), located.Result);
+                    var located = ops.LocateVopsManifest("pending", CancellationToken.None);
+                    Thread.Sleep(1500);
+                    Assert.False(located.IsCompleted);
+                    File.WriteAllText(Path.Combine(pending, "manifest.xml"), "<manifest/>");
+                    Assert.Equal(Path.Combine(pending, "manifest.xml"), located.Result);
 
-                File.Delete(Path.Combine(pending, "manifest.xml"));
-                var cts = new CancellationTokenSource();
-                cts.Cancel();
-                located = ops.LocateVopsManifest("pending", cts.Token);
-                Assert.True(located.Wait(5000));
-                Assert.Equal(string.Empty, located.Result);
+                    File.Delete(Path.Combine(pending, "manifest.xml"));
+                    var cts = new CancellationTokenSource();
+                    cts.Cancel();
+                    located = ops.LocateVopsManifest("pending", cts.Token);
+                    Assert.True(located.Wait(5000));
+                    Assert.Equal(string.Empty, located.Result);
+                }
+            }
+            finally
+            {
+                Directory.Delete(ready, true);
+                Directory.Delete(pending, true);
             }
         }
     }
