@@ -79,6 +79,26 @@ namespace Touchstone.ExternalAuthentication.Tests
     {
     }
 
+    /// <summary>
+    /// Tests on the stand-in services, each starting and ending with no stored session.
+    /// </summary>
+    [Collection("SignIn")]
+    public abstract class SignInTests : IDisposable
+    {
+        protected readonly SignInServicesFixture Services;
+
+        protected SignInTests(SignInServicesFixture services)
+        {
+            Services = services;
+            Services.Reset();
+        }
+
+        public void Dispose()
+        {
+            Services.Reset();
+        }
+    }
+
     internal static class Wait
     {
         /// <summary>

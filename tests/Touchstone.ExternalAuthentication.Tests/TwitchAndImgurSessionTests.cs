@@ -9,24 +9,14 @@ using Xunit;
 
 namespace Touchstone.ExternalAuthentication.Tests
 {
-    [Collection("SignIn")]
-    public class TwitchAndImgurSessionTests : IDisposable
+    public class TwitchAndImgurSessionTests : SignInTests
     {
         private static readonly string TwitchStore = Path.Combine(SignInServicesFixture.ShareConnect, "2BCD7590-6431-C40B-1AC2-569B1ED5GT");
 
         private static readonly string ImgurStore = Path.Combine(SignInServicesFixture.ShareConnect, "1010491D-A530-4B4C-8956-A15270E6C9A8");
 
-        private readonly SignInServicesFixture _services;
-
-        public TwitchAndImgurSessionTests(SignInServicesFixture services)
+        public TwitchAndImgurSessionTests(SignInServicesFixture services) : base(services)
         {
-            _services = services;
-            _services.Reset();
-        }
-
-        public void Dispose()
-        {
-            _services.Reset();
         }
 
         private static TwitchSessionInformation SignInToTwitch(TwitchSessionProvider provider, SignInAnswer answer = SignInAnswer.SignIn)
@@ -59,7 +49,7 @@ namespace Touchstone.ExternalAuthentication.Tests
             Assert.Equal("http://localhost/logo.png", provider.SessionInformation.ProfileInformation.Logo);
             Assert.Equal(new[] { "live-ams", "live-fra", "live-waw" }, provider.IngestList.IngestServers.ConvertAll(x => x.Name));
 
-            _services.Server.DisplayName = "Renamed";
+            Services.Server.DisplayName = "Renamed";
             Assert.Equal("TestStreamer", provider.SessionInformation.ProfileInformation.DisplayName);
 
             // Credentials without a refresh token count as expired, so the next read reloads.

@@ -8,22 +8,12 @@ using Xunit;
 
 namespace Touchstone.ExternalAuthentication.Tests
 {
-    [Collection("SignIn")]
-    public class YouTubeSessionTests : IDisposable
+    public class YouTubeSessionTests : SignInTests
     {
         private static readonly string StoreFile = Path.Combine(SignInServicesFixture.ShareConnect, "2EDD4315-93F2-484E-949A-89A9BDBE8546");
 
-        private readonly SignInServicesFixture _services;
-
-        public YouTubeSessionTests(SignInServicesFixture services)
+        public YouTubeSessionTests(SignInServicesFixture services) : base(services)
         {
-            _services = services;
-            _services.Reset();
-        }
-
-        public void Dispose()
-        {
-            _services.Reset();
         }
 
         private static YoutubeSessionInformation SignIn(YoutubeSessionProvider provider, SignInAnswer answer = SignInAnswer.SignIn)
@@ -69,7 +59,7 @@ namespace Touchstone.ExternalAuthentication.Tests
         [Fact]
         public void AnExpiredTokenIsRefreshedAndStored()
         {
-            _services.Server.ExpiresInSeconds = 1;
+            Services.Server.ExpiresInSeconds = 1;
             var signedIn = SignIn(new YoutubeSessionProvider()).Credentials.Token;
             Thread.Sleep(1500);
 
