@@ -64,8 +64,8 @@ namespace NVIDIA.UpdateService.Ops
                             VisualOpsManifestFileName);
                     }
 
-                    // The delegate runs even when the token is already cancelled, so the result is
-                    // always set and a cancelled search ends with what it found.
+                    // The delegate runs even when the token is already cancelled, so a cancelled
+                    // search ends with what it found.
                     tcs.SetResult(manifestPath);
                 });
             return tcs.Task;
