@@ -156,10 +156,9 @@ namespace SignInServices
                         var tls = new SslStream(stream);
                         tls.AuthenticateAsServer(Certificate, false, SslProtocols.Tls12, false);
                         stream = tls;
-                        var inner = ReadLine(stream).Split(' ');
+                        requestLine = ReadLine(stream).Split(' ');
                         headers = ReadHeaders(stream);
-                        requestLine = inner;
-                        address = new Uri("https://" + headers["Host"] + inner[1]);
+                        address = new Uri("https://" + headers["Host"] + requestLine[1]);
                     }
                     else
                     {

@@ -15,8 +15,6 @@ namespace Touchstone.Infrastructure.Net.Requester
     {
         private readonly IWebServiceEndPoint _endPoint;
 
-        private readonly EndpointScheme _scheme;
-
         /// <summary>
         /// The serializer is for requesters that hand their parameters to the base; those here
         /// serialize their own.
@@ -24,7 +22,6 @@ namespace Touchstone.Infrastructure.Net.Requester
         protected WebServiceRequesterBase(IWebServiceEndPoint endPoint, IRequestParameterSerializer serializer)
         {
             _endPoint = endPoint;
-            _scheme = EndpointScheme.Http;
         }
 
         /// <summary>
@@ -41,7 +38,7 @@ namespace Touchstone.Infrastructure.Net.Requester
         {
             var provider = (IHttpServiceProvider)Activator.CreateInstance(providerType);
             provider.EndPoint = _endPoint;
-            provider.Scheme = scheme == EndpointScheme.Default ? _scheme : scheme;
+            provider.Scheme = scheme == EndpointScheme.Default ? EndpointScheme.Http : scheme;
             return provider;
         }
 
