@@ -46,7 +46,7 @@ namespace Flame.Core.Cryptography
         public string DecryptFileToText(Uri fileUri)
         {
             using (var aes = Aes.Create())
-            using (var file = File.OpenRead(fileUri.LocalPath))
+            using (var file = new FileStream(fileUri.LocalPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
             {
                 var salt = new byte[SaltSize];
                 var iv = new byte[aes.BlockSize / 8];

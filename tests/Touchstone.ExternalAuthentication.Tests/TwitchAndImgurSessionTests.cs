@@ -65,10 +65,10 @@ namespace Touchstone.ExternalAuthentication.Tests
             var changed = new ManualResetEventSlim();
             var revoked = new ManualResetEventSlim();
             provider.TwitchSessionChanged += (sender, args) => changed.Set();
-            provider.TwitchSessionRevoked += (sender, args) => revoked.Set();
 
             var session = SignInToTwitch(provider);
             Wait.For(changed);
+            provider.TwitchSessionRevoked += (sender, args) => revoked.Set();
             Assert.Equal("TestStreamer", provider.SessionInformation.ProfileInformation.DisplayName);
 
             provider.RevokeTwitchSession(session);
@@ -89,12 +89,12 @@ namespace Touchstone.ExternalAuthentication.Tests
             var changed = new ManualResetEventSlim();
             var revoked = new ManualResetEventSlim();
             provider.ImgurSessionChanged += (sender, args) => changed.Set();
-            provider.ImgurSessionRevoked += (sender, args) => revoked.Set();
 
             var session = provider.AuthorizeImgur(ImgurConstSettings.ConnectClientSecrets, SignInServicesFixture.LoginHost()).Result;
             Assert.Equal("test-imgur", session.Session.Token.AccountUsername);
             Assert.DoesNotContain(session.Session.Token.AccessToken, File.ReadAllText(ImgurStore));
             Wait.For(changed);
+            provider.ImgurSessionRevoked += (sender, args) => revoked.Set();
 
             Assert.True(new ImgurSessionProvider().TryGetImgurSession(ImgurConstSettings.ConnectClientSecrets).Result);
             Assert.Equal(session.Session.Token.AccessToken, provider.SessionInformation.Session.Token.AccessToken);

@@ -84,10 +84,10 @@ namespace Touchstone.ExternalAuthentication.Tests
                 changedTo = args.Data;
                 changed.Set();
             };
-            provider.YouTubeSessionRevoked += (sender, args) => revoked.Set();
 
             var session = SignIn(provider);
             Wait.For(changed);
+            provider.YouTubeSessionRevoked += (sender, args) => revoked.Set();
             Assert.Equal("Test Channel", changedTo.ProfileInformation.Snippet.Title);
 
             provider.RevokeYoutubeSession(session);
