@@ -60,7 +60,8 @@ namespace Nvidia.GameServices.Tests
             Assert.Empty(registration.Email.Validate(null));
             Assert.Equal(new[] { "Optional" }, Names(registration.DisplayName.Validate("")));
             Assert.Equal(new[] { "Optional" }, Names(registration.Password.Validate(null)));
-            Assert.Equal(new[] { "Optional" }, Names(registration.ThirdPartyId.Validate(" ")));
+            Assert.Empty(new RegistrationPasswordRules { Optional = true }.Validate(" "));
+            Assert.Empty(registration.ThirdPartyId.Validate(" "));
         }
     }
 }

@@ -36,8 +36,11 @@ namespace Nvidia.GameServices.Validation
             if ( password.IsNullOrWhiteSpace() )
             {
                 // If password is not provided then the given password rules doesn't matter.
-                Expression<Func<bool>> memberSelector = () => Optional;
-                violatedRuleFields.Add( memberSelector.Body as MemberExpression );
+                if ( !Optional )
+                {
+                    Expression<Func<bool>> memberSelector = () => Optional;
+                    violatedRuleFields.Add( memberSelector.Body as MemberExpression );
+                }
             }
             else
             {

@@ -18,7 +18,7 @@ namespace Nvidia.GameServices.Validation
         {
             var violatedRuleFields = new List<MemberExpression>();
 
-            if ( thirdPartyId.IsNullOrWhiteSpace() )
+            if ( thirdPartyId.IsNullOrWhiteSpace() && !Optional )
             {
                 Expression<Func<bool>> memberSelector = () => Optional;
                 violatedRuleFields.Add( memberSelector.Body as MemberExpression );
