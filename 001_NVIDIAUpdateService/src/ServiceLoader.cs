@@ -71,12 +71,13 @@ namespace NVIDIA.UpdateService
                     return true;
                 }
 
-                // found JaldeVioAPI in current directory
-                if (File.Exists(ServiceLoader.AssemblyLocation.AssemblyFileName))
+                // found JaldeVioAPI in the application's folder, by its full path, so neither the
+                // current directory nor LoadLibrary's search order picks the file
+                string applicationAssemblyPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+                    ServiceLoader.AssemblyLocation.AssemblyFileName);
+                if (File.Exists(applicationAssemblyPath))
                 {
-                    // This path is relative, so it resolves against the current directory at load
-                    // time and depends on LoadLibrary's search order.
-                    nativeMethod = LoadAssembly(ServiceLoader.AssemblyLocation.AssemblyFileName);
+                    nativeMethod = LoadAssembly(applicationAssemblyPath);
                     nativeMethod.Initialize();
                     return true;
                 }

@@ -44,8 +44,7 @@ namespace NVIDIA.UpdateService.Example
             File.Delete(Path.Combine(folder, "records.txt"));
             Environment.SetEnvironmentVariable("JALDEVIO_STANDIN_FOLDER", folder);
 
-            // The backend library lies beside this program.
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            // The backend library lies beside this program, where Load looks for it.
             NativeMethodAccessor methods;
             Console.WriteLine("backend loaded: {0}", ServiceLoader.Load(out methods));
 

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using NVIDIA.UpdateService.Backend;
 using NVIDIA.UpdateService.Ops;
 using Xunit;
 
@@ -54,6 +56,14 @@ namespace NVIDIA.UpdateService.Tests
                 Directory.Delete(ready, true);
                 Directory.Delete(pending, true);
             }
+        }
+
+        [Fact]
+        public void LocatingFailsWhenTheBackendLacksTheOpsCalls()
+        {
+            var located = new OpsManager(new NullNativeMethod()).LocateVopsManifest("ready", CancellationToken.None);
+            var error = Assert.Throws<AggregateException>(() => located.Wait(5000));
+            Assert.IsType<EntryPointNotFoundException>(error.InnerException);
         }
     }
 }

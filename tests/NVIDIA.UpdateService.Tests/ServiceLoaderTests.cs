@@ -28,8 +28,11 @@ namespace NVIDIA.UpdateService.Tests
         [Fact]
         public void WithoutTheBackendLoadGivesTheNullMethods()
         {
+            // A copy in the current folder is not the application's own backend.
+            var installed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JaldeVioAPI32.dll");
             var current = Environment.CurrentDirectory;
             Environment.CurrentDirectory = Path.GetTempPath();
+            File.Move(installed, "JaldeVioAPI32.dll");
             try
             {
                 NativeMethodAccessor methods;
@@ -41,6 +44,7 @@ namespace NVIDIA.UpdateService.Tests
             }
             finally
             {
+                File.Move("JaldeVioAPI32.dll", installed);
                 Environment.CurrentDirectory = current;
             }
         }

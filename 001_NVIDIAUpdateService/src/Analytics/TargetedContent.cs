@@ -18,6 +18,7 @@ namespace NVIDIA.UpdateService.Analytics
 
         private static readonly ILog Logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         private static readonly IRegistryService RegistryService = new RegistryService();
+        private static readonly object TerminateReasonLock = new object();
 
         private readonly NativeMethodAccessor _nativeMethod;
 
@@ -86,8 +87,11 @@ namespace NVIDIA.UpdateService.Analytics
                     SendCollectedInformation(clickInfo, default(TargetedContentPresentationInfo));
                     // Every click type goes through here, so a type that is neither a successful
                     // driver install nor a listed failure reaches HandleInstallationTerminate and
-                    // writes nothing.
-                    HandleInstallerTarconData(type);
+                    // writes nothing. One task at a time reads and writes the stored reasons.
+                    lock (TerminateReasonLock)
+                    {
+                        HandleInstallerTarconData(type);
+                    }
                 }
                 catch (Exception ex)
                 {

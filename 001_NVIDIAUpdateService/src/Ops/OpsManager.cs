@@ -54,20 +54,25 @@ namespace NVIDIA.UpdateService.Ops
                         status = GetVisualOpsStatus(applicationIdentifier);
                         wait.WaitOne(1000);
                     }
+                    wait.Dispose();
 
                     var manifestPath = string.Empty;
                     if (status == VopsStatus.Ready)
                     {
-                        // When GetVisualOpsPath fails and returns empty, Path.Combine yields just
-                        // "manifest.xml", a relative path rather than an empty string.
-                        manifestPath = Path.Combine(GetVisualOpsPath(applicationIdentifier),
-                            VisualOpsManifestFileName);
+                        // When GetVisualOpsPath fails and returns empty, the manifest path stays
+                        // empty too.
+                        var visualOpsPath = GetVisualOpsPath(applicationIdentifier);
+                        if (visualOpsPath.Length != 0)
+                        {
+                            manifestPath = Path.Combine(visualOpsPath, VisualOpsManifestFileName);
+                        }
                     }
 
                     // The delegate runs even when the token is already cancelled, so a cancelled
-                    // search ends with what it found.
+                    // search ends with what it found; a native call that throws faults the task.
                     tcs.SetResult(manifestPath);
-                });
+                }).ContinueWith(task => tcs.SetException(task.Exception.InnerExceptions),
+                    TaskContinuationOptions.OnlyOnFaulted);
             return tcs.Task;
         }
 
