@@ -15,7 +15,7 @@ namespace Touchstone.ExternalAuthentication
 
         /// <summary>
         /// Joins "name=value&amp;" for each attributed, non-null property, then drops the last
-        /// '&amp;'. Values are written as is, without URL encoding.
+        /// '&amp;'. Values are URL encoded.
         /// </summary>
         public string Serialize(object parameter)
         {
@@ -27,7 +27,7 @@ namespace Touchstone.ExternalAuthentication
                 var attribute = p.GetAttribute<QueryParamterPropertyAttribute>();
                 if (attribute != null && p.GetValue(converted) != null && attribute.RequestPropertyName.IsNotNullOrWhiteSpace())
                 {
-                    contentUrl.AppendFormat("{0}={1}&",attribute.RequestPropertyName,p.GetValue(converted));
+                    contentUrl.AppendFormat("{0}={1}&",attribute.RequestPropertyName,Uri.EscapeDataString(p.GetValue(converted).ToString()));
                 }
             }
 

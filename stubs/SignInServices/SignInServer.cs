@@ -65,7 +65,7 @@ namespace SignInServices
         /// <summary>The lifetime of the access tokens it issues.</summary>
         public int ExpiresInSeconds { get; set; } = 3600;
 
-        /// <summary>The YouTube channel of the signed-in user.</summary>
+        /// <summary>The YouTube channel of the signed-in user; none when the id is null.</summary>
         public string ChannelId { get; set; }
 
         public string ChannelTitle { get; set; }
@@ -214,7 +214,7 @@ namespace SignInServices
                         return Status(401);
                     if (query["part"] != "snippet" || query["mine"] == null)
                         return Status(400);
-                    return Json(new { items = new[] { new { id = ChannelId, snippet = new { title = ChannelTitle } } } });
+                    return Json(new { items = ChannelId == null ? null : new[] { new { id = ChannelId, snippet = new { title = ChannelTitle } } } });
                 case "api.twitch.tv/kraken/user":
                     return Authorized(Provider.Twitch, headers, "OAuth ")
                         ? Json(new { _id = 1, display_name = DisplayName, logo = Logo })

@@ -15,7 +15,7 @@ namespace Touchstone.ExternalAuthentication.Tests
         {
             var google = new OAuthClient(OAuthClientType.OAuthClientGoogle, Secrets).CreateAuthorizationCodeRequest(new[] { "email", "profile" });
             google.RedirectUri = new Uri("http://localhost:8200/");
-            Assert.Equal("client_id=id&redirect_uri=http://localhost:8200/&scope= email  profile &access_type=offline&response_type=code",
+            Assert.Equal("client_id=id&redirect_uri=http%3A%2F%2Flocalhost%3A8200%2F&scope=%20email%20%20profile%20&access_type=offline&response_type=code",
                 Serializer.Serialize(google, typeof(AuthorizationCodeRequest)));
 
             var imgur = new OAuthClient(OAuthClientType.OAuthClientImgur, Secrets).CreateAuthorizationCodeRequest(null);
@@ -27,7 +27,7 @@ namespace Touchstone.ExternalAuthentication.Tests
         {
             var code = new AuthorizationCodeResponse { Code = "c", RedirectUrl = new Uri("http://localhost:8200/") };
 
-            Assert.Equal("client_id=id&client_secret=secret&grant_type=authorization_code&redirect_uri=http://localhost:8200/&code=c",
+            Assert.Equal("client_id=id&client_secret=secret&grant_type=authorization_code&redirect_uri=http%3A%2F%2Flocalhost%3A8200%2F&code=c",
                 Serializer.Serialize(new OAuthClient(OAuthClientType.OAuthClientTwitch, Secrets).CreateTokenRequest(code), typeof(TokenRequest)));
             Assert.Equal("client_id=id&client_secret=secret&grant_type=authorization_code&code=c",
                 Serializer.Serialize(new OAuthClient(OAuthClientType.OAuthClientImgur, Secrets).CreateTokenRequest(code), typeof(TokenRequest)));

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using SignInServices;
+using Touchstone.ExternalAuthentication.OAuth;
 using Touchstone.ExternalAuthentication.YouTube;
 using Xunit;
 
@@ -29,6 +30,15 @@ namespace Touchstone.ExternalAuthentication.Tests
         public static readonly string ShareConnect = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Nvidia", "ShareConnect");
 
+        /// <summary>
+        /// A session that has not expired, with an access token the stand-ins never issued.
+        /// </summary>
+        public static readonly UserSessionInfo RefusedSession = new UserSessionInfo
+        {
+            Token = new TokenResponse { AccessToken = "unknown", RefreshToken = "unknown" },
+            ConnectedAt = DateTime.UtcNow
+        };
+
         public SignInServicesFixture()
         {
             // The sessions block pool threads on requests that the pool itself completes, and
@@ -53,6 +63,7 @@ namespace Touchstone.ExternalAuthentication.Tests
 
             Server.ExpiresInSeconds = 3600;
             Server.DisplayName = "TestStreamer";
+            Server.ChannelId = "UC-test";
         }
 
         /// <summary>

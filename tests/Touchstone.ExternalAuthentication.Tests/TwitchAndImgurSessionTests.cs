@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using SignInServices;
+using Touchstone.Accounts.Model;
 using Touchstone.ExternalAuthentication.Imgur;
 using Touchstone.ExternalAuthentication.OAuth;
 using Touchstone.ExternalAuthentication.Twitch;
@@ -75,6 +77,50 @@ namespace Touchstone.ExternalAuthentication.Tests
             Wait.For(revoked);
             Assert.False(File.Exists(TwitchStore));
             Assert.Null(provider.SessionInformation);
+        }
+
+        [Fact]
+        public void UnreadableOrRefusedStoredSessionsLoadAsNone()
+        {
+            Directory.CreateDirectory(SignInServicesFixture.ShareConnect);
+            File.WriteAllText(TwitchStore, "not a session");
+            File.WriteAllText(ImgurStore, "not a session");
+            Assert.False(new TwitchSessionProvider().TryGetTwitchSession(TwitchAuthConstSettings.ConnectClientSecrets).Result);
+            Assert.False(new ImgurSessionProvider().TryGetImgurSession(ImgurConstSettings.ConnectClientSecrets).Result);
+            Assert.Null(new ImgurSessionProvider().SessionInformation);
+
+            new FileDataStore(TwitchStore, true).StoreAsync(SignInServicesFixture.RefusedSession);
+            var provider = new TwitchSessionProvider();
+            Assert.False(provider.TryGetTwitchSession(TwitchAuthConstSettings.ConnectClientSecrets).Result);
+            Assert.Null(provider.SessionInformation);
+        }
+
+        [Fact]
+        public void ImgurSignsInAgainWithTheSameSettings()
+        {
+            var settings = new ExternalAuthenticationProviderSettings { LoginPath = new Uri("https://api.imgur.com/oauth2/authorize?") };
+            for (var i = 0; i < 2; i++)
+            {
+                Services.Reset();
+                var client = new OAuthClient(OAuthClientType.OAuthClientImgur, ImgurConstSettings.ConnectClientSecrets);
+                var signIn = AuthorizationBrokerAsync.AuthorizeAsync(client, null, SignInServicesFixture.LoginHost(), ImgurConstSettings.ImgurDataStore, settings);
+                Assert.True(signIn.Wait(TimeSpan.FromSeconds(15)));
+                Assert.NotNull(signIn.Result.Token);
+            }
+        }
+
+        [Fact]
+        public void ARedirectWithAnotherStateGivesNoCode()
+        {
+            var host = SignInServicesFixture.LoginHost();
+            var client = new OAuthClient(OAuthClientType.OAuthClientImgur, ImgurConstSettings.ConnectClientSecrets);
+            var settings = new ExternalAuthenticationProviderSettings { LoginPath = new Uri("https://api.imgur.com/nowhere?") };
+            using (var receiver = new AuthorizationCodeReceiver(client, host, TaskScheduler.Default, settings))
+            {
+                var received = receiver.ReceiveCodeAsync(client.CreateAuthorizationCodeRequest(null), CancellationToken.None);
+                host.RequestLoginBrowserNavigate(new LoginBrowserNavigationSettings { Uri = new Uri("http://localhost:8200/?state=earlier&code=abc") });
+                Assert.Null(received.Result.Code);
+            }
         }
 
         [Fact]

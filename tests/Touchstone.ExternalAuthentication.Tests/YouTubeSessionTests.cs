@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using SignInServices;
+using Touchstone.Accounts.Model;
 using Touchstone.ExternalAuthentication.OAuth;
 using Touchstone.ExternalAuthentication.YouTube;
 using Xunit;
@@ -25,7 +27,8 @@ namespace Touchstone.ExternalAuthentication.Tests
         [Fact]
         public void SignsInAndStoresTheTokenEncrypted()
         {
-            var session = SignIn(new YoutubeSessionProvider());
+            var host = SignInServicesFixture.LoginHost();
+            var session = new YoutubeSessionProvider().AuthorizeYoutube(GfExperienceConstSettings.ConnectClientSecrets, GfExperienceConstSettings.ConnectScopes, host).Result;
 
             var token = session.Credentials.Token;
             Assert.NotNull(token.AccessToken);
@@ -34,12 +37,22 @@ namespace Touchstone.ExternalAuthentication.Tests
             Assert.True(File.Exists(StoreFile));
             Assert.DoesNotContain(token.AccessToken, File.ReadAllText(StoreFile));
             Assert.Equal(token.AccessToken, new FileDataStore(StoreFile, true).GetAsync<UserSessionInfo>().Result.Token.AccessToken);
+
+            // Once signed in, a later channel page in the same window does not close it.
+            var closed = false;
+            host.ExternalLoginViewClosed += (sender, args) => closed = true;
+            host.RequestLoginBrowserNavigate(new LoginBrowserNavigationSettings { Uri = new Uri("https://www.youtube.com/channel/UC-test") });
+            Assert.False(closed);
         }
 
         [Fact]
         public void ARefusedOrClosedSignInLeavesNoCredentials()
         {
-            Assert.Null(SignIn(new YoutubeSessionProvider(), SignInAnswer.Refuse).Credentials);
+            var host = SignInServicesFixture.LoginHost(SignInAnswer.Refuse);
+            var visited = new List<string>();
+            host.ExternalBrowserSourceUpdated += (sender, args) => visited.Add(args.Data.AbsolutePath);
+            Assert.Null(new YoutubeSessionProvider().AuthorizeYoutube(GfExperienceConstSettings.ConnectClientSecrets, GfExperienceConstSettings.ConnectScopes, host).Result.Credentials);
+            Assert.DoesNotContain("/create_channel", visited);
             Assert.Null(SignIn(new YoutubeSessionProvider(), SignInAnswer.CloseWindow).Credentials);
             Assert.False(File.Exists(StoreFile));
         }
@@ -54,6 +67,21 @@ namespace Touchstone.ExternalAuthentication.Tests
             Assert.True(provider.TryGetYouTubeSession(GfExperienceConstSettings.ConnectClientSecrets).Result);
             Assert.Equal("UC-test", provider.SessionInformation.ProfileInformation.Id);
             Assert.Equal("Test Channel", provider.SessionInformation.ProfileInformation.Snippet.Title);
+
+            Services.Server.ChannelId = null;
+            Assert.True(provider.TryGetYouTubeSession(GfExperienceConstSettings.ConnectClientSecrets).Result);
+            Assert.Null(provider.SessionInformation.ProfileInformation);
+        }
+
+        [Fact]
+        public void AnUnreadableOrRefusedStoredSessionLoadsAsNone()
+        {
+            Directory.CreateDirectory(SignInServicesFixture.ShareConnect);
+            File.WriteAllText(StoreFile, "not a session");
+            Assert.False(new YoutubeSessionProvider().TryGetYouTubeSession(GfExperienceConstSettings.ConnectClientSecrets).Result);
+
+            new FileDataStore(StoreFile, true).StoreAsync(SignInServicesFixture.RefusedSession);
+            Assert.False(new YoutubeSessionProvider().TryGetYouTubeSession(GfExperienceConstSettings.ConnectClientSecrets).Result);
         }
 
         [Fact]

@@ -72,7 +72,7 @@ namespace Touchstone.ExternalAuthentication.Imgur
                                                                    _logger.InfoFormat("Imgur session is {0}",
                                                                                     isImgurSessionAlreadyPresent);
                                                                    return isImgurSessionAlreadyPresent;
-                                                               }, TaskContinuationOptions.OnlyOnRanToCompletion);
+                                                               });
 
             return loadTokenTask;
         }
@@ -132,14 +132,13 @@ namespace Touchstone.ExternalAuthentication.Imgur
         }
 
         /// <summary>
-        /// Throws if read before any session has been cached, since _ImgurSessionInformation starts
-        /// null.
+        /// Null before any session has been cached and after a revoke.
         /// </summary>
         public ImgurSessionInformation SessionInformation
         {
             get
             {
-                if ((_ImgurSessionInformation.Session.IsSessionExpired()))
+                if ((_ImgurSessionInformation != null && _ImgurSessionInformation.Session.IsSessionExpired()))
                 {
                     var client = new OAuthClient(OAuthClientType.OAuthClientImgur,
                                                  ImgurConstSettings.ConnectClientSecrets);

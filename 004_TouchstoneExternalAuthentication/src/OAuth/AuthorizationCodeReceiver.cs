@@ -83,7 +83,9 @@ namespace Touchstone.ExternalAuthentication.OAuth
                         {
                            var responseString = context.Request.RawUrl;
 
-                            if (responseString.IsNotNullOrWhiteSpace())
+                            // Only the redirect that returns the state sent with this request carries
+                            // its code.
+                            if (responseString.IsNotNullOrWhiteSpace() && context.Request.QueryString["state"] == request.State)
                             {
                                 authCodeResponse.Code = AuthClient.ParseAuthCodeFromResponse(responseString);
                             }
@@ -129,9 +131,9 @@ namespace Touchstone.ExternalAuthentication.OAuth
 
             var queryParamterSerializer = new OAuthQueryParameterSerializer();
 
-            // The query string is appended to the shared settings object, so reusing that object
-            // across sign-ins would stack queries.
-            _externalAuthenticationProviderSetting.LoginPath = new Uri($"{_externalAuthenticationProviderSetting.LoginPath}" +
+            // The query string replaces any query that an earlier sign-in left on the shared
+            // settings object.
+            _externalAuthenticationProviderSetting.LoginPath = new Uri($"{_externalAuthenticationProviderSetting.LoginPath.GetLeftPart(UriPartial.Path)}?" +
                                                 queryParamterSerializer.Serialize(request, typeof (AuthorizationCodeRequest)));
 
             // The view is opened on the captured UI scheduler because it is a window.

@@ -115,6 +115,8 @@ namespace Touchstone.ExternalAuthentication.OAuth
                     // Blocks this continuation until the refresh finishes. Callers get either the
                     // renewed session or null if the server returned nothing.
                     var refreshedUserInfo = RefreshTokenAsync(userToken, cancellationToken).Result;
+                    // A failed refresh leaves no session behind, not the expired one.
+                    CurrentUserSessionInfo = refreshedUserInfo;
                     return refreshedUserInfo;
                 }
 

@@ -70,7 +70,7 @@ namespace Touchstone.ExternalAuthentication.Twitch
             var result = authFlow.LoadTokenAsync(CancellationToken.None).ContinueWith(x =>
             {                
                 // all is well let's get the session            
-                if (x.Result == null)
+                if (x.Exception != null || x.Result == null)
                 {
                     _logger.Info("Twitch session not loaded");
                     // indicate false as we couldnt get the user session information
@@ -91,16 +91,24 @@ namespace Touchstone.ExternalAuthentication.Twitch
 
                 bool isTwitchSessionActive = false;
 
-                _twitchSessionInformation = new TwitchSessionInformation();
-                _twitchIngestServerList = new TwitchIngestsList();
+                // Cleared, not emptied, so a read meanwhile or after a failed load reloads from the
+                // store.
+                _twitchSessionInformation = null;
+                _twitchIngestServerList = null;
 
                 var loadedSessionInfo = sessionInformation;
+                // sessionInformation is null when the user request returned an empty body, and
+                // then there is no session.
+                if (loadedSessionInfo == null)
+                {
+                    _logger.Info("Twitch session not loaded");
+                    return false;
+                }
+
                 // Takes the flow's session, which is the refreshed one if a refresh happened,
                 // rather than x.Result.
                 loadedSessionInfo.Credentials = authFlow.CurrentUserSessionInfo;
 
-                // sessionInformation is null when the user request returned an empty body, and
-                // then this line throws.
                 if (loadedSessionInfo.Credentials.Token.AccessToken != null)
                 {
                     isTwitchSessionActive = true;
@@ -111,7 +119,7 @@ namespace Touchstone.ExternalAuthentication.Twitch
                 _logger.InfoFormat("Twitch session is {0}", isTwitchSessionActive);
                 return isTwitchSessionActive;
 
-            }, TaskContinuationOptions.OnlyOnRanToCompletion);
+            });
 
             return result;
         }
@@ -185,6 +193,12 @@ namespace Touchstone.ExternalAuthentication.Twitch
                     });
 
                     var loadedSessionInfo = sessionInformation;
+                    // A user request with an empty body gives no session information.
+                    if (loadedSessionInfo == null)
+                    {
+                        return _twitchSessionInformation;
+                    }
+
                     loadedSessionInfo.Credentials = authFlow.CurrentUserSessionInfo;
 
                     if (loadedSessionInfo.Credentials.Token.AccessToken != null)
@@ -278,6 +292,12 @@ namespace Touchstone.ExternalAuthentication.Twitch
                         _twitchIngestServerList = null;
 
                         var loadedSessionInfo = sessionInformation;
+                        // A user request with an empty body gives no session to report.
+                        if (loadedSessionInfo == null)
+                        {
+                            return;
+                        }
+
                         loadedSessionInfo.Credentials = authFlow.CurrentUserSessionInfo;
 
                         if (loadedSessionInfo.Credentials.Token.AccessToken != null)

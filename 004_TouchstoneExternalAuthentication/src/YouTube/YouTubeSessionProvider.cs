@@ -67,13 +67,18 @@ namespace Touchstone.ExternalAuthentication.YouTube
                     var isLoginDone = false;
                     var youtubeService = new YoutubeChannelService();
                     // Runs synchronously inside the continuation; a null body gives a null
-                    // session, and the next line then throws.
+                    // session, and then there is no session.
                     var youtubeSession = youtubeService.GetChannelInformation(new ChannelList.Request
                         {
                             Token = x.Result.Token,
                             Part ="snippet",
                             Mine = "True"
                         });
+                    if (youtubeSession == null)
+                    {
+                        _logger.Info("YouTube session not loaded");
+                        return false;
+                    }
                     // Credentials come from the flow after loading, not from x.Result.
                     youtubeSession.Credentials = authorizationFlow.CurrentUserSessionInfo;
                     if (youtubeSession.Credentials.Token.AccessToken != null)
@@ -84,7 +89,7 @@ namespace Touchstone.ExternalAuthentication.YouTube
                     _logger.InfoFormat("YouTube session is {0}", isLoginDone);
                     return isLoginDone;
 
-                }, TaskContinuationOptions.OnlyOnRanToCompletion);
+                });
             return request;
         }
         /// <summary>
@@ -119,12 +124,18 @@ namespace Touchstone.ExternalAuthentication.YouTube
                         youtubeSession.Credentials = new UserSessionInfo() { Token = x.Result.Token };
                     }
                 }, TaskContinuationOptions.OnlyOnRanToCompletion);
-            // Runs even if sign-in failed, because no options are passed, so the channel-creation
-            // wait still happens.
+            // Runs even if sign-in failed, because no options are passed; a failed or cancelled
+            // sign-in then returns at once, without credentials and without channel creation.
             return authTask.ContinueWith<YoutubeSessionInformation>(x =>
             {
+                if (youtubeSession.Credentials == null)
+                {
+                    return youtubeSession;
+                }
+
                 using (var channelCreationDone = new ManualResetEventSlim())
                 {
+                    EventHandler<EventArgs<Uri>> channelPageShown = null;
                     // Handler registration and navigation are posted to the UI scheduler, while
                     // this continuation blocks on the event below.
                     Task.Factory.StartNew(() =>
@@ -133,9 +144,9 @@ namespace Touchstone.ExternalAuthentication.YouTube
                         // page has been seen.
                         var channelCreateStarted = false;
 
-                        // The handler is never removed, so it keeps firing on later navigations of
-                        // the same host.
-                        externalLoginHost.ExternalBrowserSourceUpdated += (sender, args) =>
+                        // The handler is removed once the wait below ends, so later navigations of
+                        // the same host do not reach it.
+                        externalLoginHost.ExternalBrowserSourceUpdated += channelPageShown = (sender, args) =>
                         {
                             if (args.Data.AbsolutePath.Contains("/create_channel"))
                             {
@@ -168,6 +179,7 @@ namespace Touchstone.ExternalAuthentication.YouTube
 
                     // Wait returns true when signalled; the name is the reverse of its meaning.
                     var waitTimedOut = channelCreationDone.Wait(TimeSpan.FromMinutes(5));
+                    externalLoginHost.ExternalBrowserSourceUpdated -= channelPageShown;
                     if (!waitTimedOut)
                     {
                         _logger.Debug("Cannot create channel on time!");
@@ -213,9 +225,14 @@ namespace Touchstone.ExternalAuthentication.YouTube
                                 Part = "snippet",
                                 Mine = "True"
                             });
+                        // If the reload yields no channel list or no access token, the expired
+                        // session is still returned.
+                        if (youtubeSession == null)
+                        {
+                            return _youtubeSessionInformation;
+                        }
+
                         youtubeSession.Credentials = authorizationFlow.CurrentUserSessionInfo;
-                        // If the reload yields no access token, the expired session is still
-                        // returned.
                         if (youtubeSession.Credentials.Token.AccessToken != null)
                         {
                             _youtubeSessionInformation = youtubeSession;
@@ -252,6 +269,11 @@ namespace Touchstone.ExternalAuthentication.YouTube
                                         Part = "snippet",
                                         Mine = "True"
                                     });
+                                if (youtubeSession == null)
+                                {
+                                    return;
+                                }
+
                                 youtubeSession.Credentials = authorizationFlow.CurrentUserSessionInfo;
                                 if (youtubeSession.Credentials.Token.AccessToken != null)
                                 {

@@ -67,9 +67,11 @@ namespace Touchstone.ExternalAuthentication.YouTube
                 
                 var response = JsonConvert.DeserializeObject<ChannelListResponse>(y.Result.RawResponse);
 
-                // Takes the first channel only; an empty item list throws here instead of
-                // returning null.
-                youtubeSession.ProfileInformation = response.ChannelProfileItems[0];
+                // Takes the first channel only; an account without a channel gets no profile.
+                if (response.ChannelProfileItems != null && response.ChannelProfileItems.Count > 0)
+                {
+                    youtubeSession.ProfileInformation = response.ChannelProfileItems[0];
+                }
                 // The continuation runs only on success, so a faulted request makes .Result throw
                 // rather than return null.
                 return youtubeSession;
@@ -90,7 +92,7 @@ namespace Touchstone.ExternalAuthentication.YouTube
                     if (y.Result.RawResponse != null)
                     {
                         var response = JsonConvert.DeserializeObject<ChannelListResponse>(y.Result.RawResponse);
-                        doesChannelExist = response.ChannelProfileItems.Count > 0 && response.ChannelProfileItems[0].Snippet != null && response.ChannelProfileItems[0].Snippet.Title != string.Empty;
+                        doesChannelExist = response.ChannelProfileItems != null && response.ChannelProfileItems.Count > 0 && response.ChannelProfileItems[0].Snippet != null && response.ChannelProfileItems[0].Snippet.Title != string.Empty;
                     }
                 }
                 catch (Exception)
