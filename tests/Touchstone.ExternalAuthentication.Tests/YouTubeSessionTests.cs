@@ -20,7 +20,11 @@ namespace Touchstone.ExternalAuthentication.Tests
 
         private static YoutubeSessionInformation SignIn(YoutubeSessionProvider provider, SignInAnswer answer = SignInAnswer.SignIn)
         {
-            var host = SignInServicesFixture.LoginHost(answer);
+            return SignIn(provider, SignInServicesFixture.LoginHost(answer));
+        }
+
+        private static YoutubeSessionInformation SignIn(YoutubeSessionProvider provider, HeadlessLoginHost host)
+        {
             return provider.AuthorizeYoutube(GfExperienceConstSettings.ConnectClientSecrets, GfExperienceConstSettings.ConnectScopes, host).Result;
         }
 
@@ -28,7 +32,7 @@ namespace Touchstone.ExternalAuthentication.Tests
         public void SignsInAndStoresTheTokenEncrypted()
         {
             var host = SignInServicesFixture.LoginHost();
-            var session = new YoutubeSessionProvider().AuthorizeYoutube(GfExperienceConstSettings.ConnectClientSecrets, GfExperienceConstSettings.ConnectScopes, host).Result;
+            var session = SignIn(new YoutubeSessionProvider(), host);
 
             var token = session.Credentials.Token;
             Assert.NotNull(token.AccessToken);
@@ -51,7 +55,7 @@ namespace Touchstone.ExternalAuthentication.Tests
             var host = SignInServicesFixture.LoginHost(SignInAnswer.Refuse);
             var visited = new List<string>();
             host.ExternalBrowserSourceUpdated += (sender, args) => visited.Add(args.Data.AbsolutePath);
-            Assert.Null(new YoutubeSessionProvider().AuthorizeYoutube(GfExperienceConstSettings.ConnectClientSecrets, GfExperienceConstSettings.ConnectScopes, host).Result.Credentials);
+            Assert.Null(SignIn(new YoutubeSessionProvider(), host).Credentials);
             Assert.DoesNotContain("/create_channel", visited);
             Assert.Null(SignIn(new YoutubeSessionProvider(), SignInAnswer.CloseWindow).Credentials);
             Assert.False(File.Exists(StoreFile));
