@@ -1,6 +1,7 @@
 namespace NVIDIA.UpdateService.Analytics
 {
     using System;
+    using System.Collections.Generic;
     using System.Threading.Tasks;
     using NVIDIA.UpdateService.Backend;
     using Touchstone.Infrastructure.Registry;
@@ -54,16 +55,14 @@ namespace NVIDIA.UpdateService.Analytics
         {
             // A null element name becomes an empty string, so element clicks are never dropped by
             // the null check in SendContentClickInformation.
-            var str = elementName ?? string.Empty;
-            SendContentClickInformation(contentType, str);
+            SendContentClickInformation(contentType, elementName ?? string.Empty);
         }
 
         public void CollectElementsPresentationInformation(ContentType contentType, int seconds, string url = null)
         {
             // Without a URL the content type's name is used, so the null check in
             // SendContentPresentationInformation never skips these calls.
-            var urlStr = url ?? contentType.ToString();
-            SendContentPresentationInformation(contentType, urlStr, seconds);
+            SendContentPresentationInformation(contentType, url ?? contentType.ToString(), seconds);
         }
 
         /// <summary>
@@ -130,18 +129,18 @@ namespace NVIDIA.UpdateService.Analytics
         /// </summary>
         public void SendCollectedInformation(TargetedContentClickInfo clickInfo, TargetedContentPresentationInfo presentationInfo)
         {
-            if (clickInfo.Id != 0x0 || presentationInfo.Id != 0x0)
+            if (clickInfo.Id != 0 || presentationInfo.Id != 0)
             {
-                var clickInfoToSend = new System.Collections.Generic.List<TargetedContentClickInfo>();
-                var presentationInfoToSend = new System.Collections.Generic.List<TargetedContentPresentationInfo>();
+                var clickInfoToSend = new List<TargetedContentClickInfo>();
+                var presentationInfoToSend = new List<TargetedContentPresentationInfo>();
 
                 // Only one record is sent per call. If both have a non-zero Id, the presentation
                 // record is dropped.
-                if (clickInfo.Id != 0x0)
+                if (clickInfo.Id != 0)
                 {
                     clickInfoToSend.Add(clickInfo);
                 }
-                else if (presentationInfo.Id != 0x0)
+                else if (presentationInfo.Id != 0)
                 {
                     presentationInfoToSend.Add(presentationInfo);
                 }
@@ -168,9 +167,7 @@ namespace NVIDIA.UpdateService.Analytics
         /// </summary>
         private void HandleInstallSuccess()
         {
-            IRegistryKeyService featuresRegKey;
-
-            featuresRegKey = RegistryService.Open(RegistryLocation.LocalMachine, GfExperienceRegistryKeyPath, false);
+            var featuresRegKey = RegistryService.Open(RegistryLocation.LocalMachine, GfExperienceRegistryKeyPath, false);
             if (!featuresRegKey.IsOpened)
             {
                 Logger.ErrorFormat("Feature regKey {0} could not be opened", GfExperienceRegistryKeyPath);
@@ -282,10 +279,9 @@ namespace NVIDIA.UpdateService.Analytics
 
             if (terminatedReason != 0)
             {
-                IRegistryKeyService featuresRegKey;
                 InstallationTerminateReason oldReason;
 
-                featuresRegKey = RegistryService.Open(RegistryLocation.LocalMachine, GfExperienceRegistryKeyPath, false);
+                var featuresRegKey = RegistryService.Open(RegistryLocation.LocalMachine, GfExperienceRegistryKeyPath, false);
                 if (!featuresRegKey.IsOpened)
                 {
                     Logger.ErrorFormat("Feature regKey {0} could not be opened", GfExperienceRegistryKeyPath);

@@ -1,5 +1,3 @@
-using System.Configuration;
-
 namespace NVIDIA.UpdateService.Configuration
 {
     /// <summary>

@@ -1,6 +1,4 @@
 using System.Runtime.InteropServices;
-using log4net;
-using NVIDIA.UpdateService.Backend;
 
 namespace NVIDIA.UpdateService.Analytics
 {
