@@ -18,20 +18,20 @@ namespace NVIDIA.Settings.Properties
 
             // Only the concrete Configurator exposes PropertyCollection, so other IConfigurator
             // implementations are rejected.
-            var comConfigurator = configurator as Configurator;
+            var concreteConfigurator = configurator as Configurator;
 
-            if (comConfigurator == null)
+            if (concreteConfigurator == null)
                 throw new ArgumentException("Must implement Configurator", "configurator");
 
             // Reusing the stored instance means every caller shares the same section objects and
             // their PropertyChanged subscribers; only the first call creates and stores one.
-            var toReturn = comConfigurator.PropertyCollection.Where(x => x is IGFExperienceProperties).FirstOrDefault();
+            var toReturn = concreteConfigurator.PropertyCollection.OfType<IGFExperienceProperties>().FirstOrDefault();
             
             if (toReturn != null)
-                return toReturn as IGFExperienceProperties;
+                return toReturn;
 
-            var properties = new GFExperienceProperties(comConfigurator);
-            comConfigurator.PropertyCollection.Add(properties);
+            var properties = new GFExperienceProperties(concreteConfigurator);
+            concreteConfigurator.PropertyCollection.Add(properties);
 
             return properties;
         }
