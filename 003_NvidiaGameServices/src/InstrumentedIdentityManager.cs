@@ -31,11 +31,11 @@ namespace Nvidia.GameServices
         /// <summary>
         /// Both arguments are required; the wrapper never swaps them later.
         /// </summary>
-        public InstrumentedIdentityManager(IIdentityManager internaIdentityManager, IAnalyticsClient analyticsClient)
+        public InstrumentedIdentityManager(IIdentityManager internalIdentityManager, IAnalyticsClient analyticsClient)
         {
-            if (internaIdentityManager == null)
+            if (internalIdentityManager == null)
             {
-                throw new ArgumentNullException("internaIdentityManager");
+                throw new ArgumentNullException("internalIdentityManager");
             }
 
             if (analyticsClient == null)
@@ -43,7 +43,7 @@ namespace Nvidia.GameServices
                 throw new ArgumentNullException("analyticsClient");
             }
 
-            InternalIdentityManager = internaIdentityManager;
+            InternalIdentityManager = internalIdentityManager;
 
             AnalyticsClient = analyticsClient;
 
@@ -86,11 +86,10 @@ namespace Nvidia.GameServices
                     result = string.Format("{0} - {1}", exception.GetType().Name, exception.Message);
                 }
             }
-            {
-                // Runs for every label, including success; a 620-character message is cut to its
-                // first 500 characters.
-                result = result.Substring(0, Math.Min(result.Length, LabelMaxLength));
-            }
+
+            // Runs for every label, including success; a 620-character message is cut to its
+            // first 500 characters.
+            result = result.Substring(0, Math.Min(result.Length, LabelMaxLength));
 
             return result;
         }

@@ -63,8 +63,7 @@ namespace Nvidia.GameServices
             get
             {
                 // Expanded again on every read, so it follows the current process environment.
-                string path = Environment.ExpandEnvironmentVariables( GenericJarvisStateFolderPath );
-                return path;
+                return Environment.ExpandEnvironmentVariables( GenericJarvisStateFolderPath );
             }
         }
 
@@ -74,8 +73,7 @@ namespace Nvidia.GameServices
             {
                 // Only combines the expanded folder with the file name; the folder is not created
                 // here.
-                string path = Path.Combine( ExpandedJarvisStateFolderPath, PersistedTokensFileName );
-                return path;
+                return Path.Combine( ExpandedJarvisStateFolderPath, PersistedTokensFileName );
             }
         }
         #endregion

@@ -18,8 +18,7 @@ namespace Nvidia.GameServices.Configuration
         {
             // Null properties are left out, so a settings object with no IdentityService prints
             // without that key.
-            var jsonString = JsonConvert.SerializeObject(this, Formatting.Indented, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
-            return jsonString;
+            return JsonConvert.SerializeObject(this, Formatting.Indented, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
         }
     }
 }

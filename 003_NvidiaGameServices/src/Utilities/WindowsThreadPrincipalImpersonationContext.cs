@@ -111,13 +111,13 @@ namespace Nvidia.GameServices.Utilities
                     throw new Win32Exception( errorCode, string.Format( "LogonUser failed with error code : {0}", errorCode ) );
                 }
 
-                var imposer = new WindowsIdentity( token );
+                var identity = new WindowsIdentity( token );
                 // This context later reverts the thread, and its being non-null is what marks the
                 // instance as live.
-                _impersonationContext = imposer.Impersonate();
+                _impersonationContext = identity.Impersonate();
 
                 // http://msdn.microsoft.com/en-us/library/system.security.principal.windowsprincipal%28v=vs.100%29.aspx
-                Thread.CurrentPrincipal = new WindowsPrincipal( imposer );
+                Thread.CurrentPrincipal = new WindowsPrincipal( identity );
 
                 // close the handle to the underlying unmanaged token
                 if ( token != IntPtr.Zero )

@@ -29,8 +29,7 @@ namespace Nvidia.GameServices.Validation
 
                     foreach ( var pattern in Patterns )
                     {
-                        var newCompliedPattern = new Regex( pattern, RegexOptions.Compiled | RegexOptions.Singleline );
-                        _compiledPatterns.Add( newCompliedPattern );
+                        _compiledPatterns.Add( new Regex( pattern, RegexOptions.Compiled | RegexOptions.Singleline ) );
                     }
                 }
 

@@ -17,8 +17,7 @@ namespace Nvidia.GameServices.Validation
         {
             // Null members are left out, so a rules object with only one section set prints just
             // that section.
-            string json = JsonConvert.SerializeObject(this, Formatting.Indented, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
-            return json;
+            return JsonConvert.SerializeObject(this, Formatting.Indented, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
         }
     }
 }
