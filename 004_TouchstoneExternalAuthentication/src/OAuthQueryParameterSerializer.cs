@@ -24,7 +24,7 @@ namespace Touchstone.ExternalAuthentication
             var reflector = Reflector.Get(converted);
             foreach (var p in reflector.Properties)
             {
-                var attribute = p.GetAttribute<QueryParamterPropertyAttribute>();
+                var attribute = p.GetAttribute<QueryParameterPropertyAttribute>();
                 if (attribute != null && p.GetValue(converted) != null && attribute.RequestPropertyName.IsNotNullOrWhiteSpace())
                 {
                     contentUrl.AppendFormat("{0}={1}&",attribute.RequestPropertyName,Uri.EscapeDataString(p.GetValue(converted).ToString()));
@@ -56,12 +56,12 @@ namespace Touchstone.ExternalAuthentication
     }
 
     [AttributeUsage(AttributeTargets.Property)]
-    internal class QueryParamterPropertyAttribute : Attribute
+    internal class QueryParameterPropertyAttribute : Attribute
     {
         /// <summary>
         /// The name used for the property in the query or form string; blank names are skipped.
         /// </summary>
-        public QueryParamterPropertyAttribute(string requestPropertyName)
+        public QueryParameterPropertyAttribute(string requestPropertyName)
         {
             RequestPropertyName = requestPropertyName;
         }

@@ -129,12 +129,12 @@ namespace Touchstone.ExternalAuthentication.OAuth
                                              }, taskCancellationToken);
 
 
-            var queryParamterSerializer = new OAuthQueryParameterSerializer();
+            var queryParameterSerializer = new OAuthQueryParameterSerializer();
 
             // The query string replaces any query that an earlier sign-in left on the shared
             // settings object.
             _externalAuthenticationProviderSetting.LoginPath = new Uri($"{_externalAuthenticationProviderSetting.LoginPath.GetLeftPart(UriPartial.Path)}?" +
-                                                queryParamterSerializer.Serialize(request, typeof (AuthorizationCodeRequest)));
+                                                queryParameterSerializer.Serialize(request, typeof (AuthorizationCodeRequest)));
 
             // The view is opened on the captured UI scheduler because it is a window.
             Task.Factory.StartNew(() => 

@@ -9,25 +9,25 @@ namespace Touchstone.ExternalAuthentication.OAuth
     public class AuthorizationCodeRequest 
        
     {
-        [QueryParamterProperty("client_id")]
+        [QueryParameterProperty("client_id")]
         public string ClientId { get; set; }
 
 
-        [QueryParamterProperty("redirect_uri")]
+        [QueryParameterProperty("redirect_uri")]
         public Uri RedirectUri { get; set;}
 
 
-        [QueryParamterProperty("scope")]
+        [QueryParameterProperty("scope")]
         public string Scopes { get; set; }
 
 
-        [QueryParamterProperty("state")]
+        [QueryParameterProperty("state")]
         public string State { get; set; }
 
-        [QueryParamterProperty("access_type")]
+        [QueryParameterProperty("access_type")]
         public string AccessType { get; set; }
 
-        [QueryParamterProperty("response_type")]
+        [QueryParameterProperty("response_type")]
         public string ResponseType { get; set; }
     }
 }

@@ -8,25 +8,25 @@ namespace Touchstone.ExternalAuthentication.OAuth
     /// </summary>
     public class TokenRequest
     {
-        [QueryParamterProperty("client_id")]
+        [QueryParameterProperty("client_id")]
         public string ClientId { get; set; }
 
-        [QueryParamterProperty("client_secret")]
+        [QueryParameterProperty("client_secret")]
         public string ClientSecret { get; set; }
         
-        [QueryParamterProperty("grant_type")]
+        [QueryParameterProperty("grant_type")]
         public string GrantType { get; set; }
 
         /// <summary>
         /// Serialized through Uri.ToString, so the value is sent as the Uri prints it.
         /// </summary>
-        [QueryParamterProperty("redirect_uri")]
+        [QueryParameterProperty("redirect_uri")]
         public Uri RedirectUri { get; set; }
 
-        [QueryParamterProperty("code")]
+        [QueryParameterProperty("code")]
         public string Code { get; set; }
 
-        [QueryParamterProperty("refresh_token")]
+        [QueryParameterProperty("refresh_token")]
         public string RefreshToken { get; set; }
     }
 }

@@ -10,10 +10,10 @@ namespace Touchstone.ExternalAuthentication.YouTube
         /// </summary>
         public class Request
         {
-            [QueryParamterProperty("part")]
+            [QueryParameterProperty("part")]
             public string Part { get; set; }
 
-            [QueryParamterProperty("mine")]
+            [QueryParameterProperty("mine")]
             public string Mine { get; set; }
 
             public TokenResponse Token { get; set; }
