@@ -12,12 +12,12 @@ namespace Touchstone.ExternalAuthentication.OAuth
     /// </summary>
     public class AuthorizationBrokerAsync
     {
-        public static Task<UserSessionInfo> AuthorizeAsync(OAuthClient OauthClient,
+        public static Task<UserSessionInfo> AuthorizeAsync(OAuthClient oauthClient,
                                                            IEnumerable<string> scopes, IExternalLoginHost externalLoginHost, 
                                                             IDataStore dataStore, ExternalAuthenticationProviderSettings externalAuthenticationProviderSetting )
         {
            
-            var authFlow = new AuthorizationFlow(OauthClient, scopes, externalLoginHost, dataStore);
+            var authFlow = new AuthorizationFlow(oauthClient, scopes, externalLoginHost, dataStore);
             var executer = new AuthorizationExecuter(authFlow, externalLoginHost,externalAuthenticationProviderSetting);
             return executer.AuthorizeAsync();
         }

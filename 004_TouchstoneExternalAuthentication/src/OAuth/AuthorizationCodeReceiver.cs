@@ -20,12 +20,12 @@ namespace Touchstone.ExternalAuthentication.OAuth
         public const string LocalHost = "localhost";
         private readonly TaskScheduler _scheduler;
         private readonly ExternalAuthenticationProviderSettings _externalAuthenticationProviderSetting;
-        private readonly OAuthClient AuthClient;
+        private readonly OAuthClient _authClient;
 
         public AuthorizationCodeReceiver(OAuthClient oauthClient, IExternalLoginHost externalLoginHost,
             TaskScheduler scheduler, ExternalAuthenticationProviderSettings externalAuthenticationProviderSetting)
         {
-            AuthClient = oauthClient;
+            _authClient = oauthClient;
             ExternalLoginHost = externalLoginHost;
             _scheduler = scheduler;
             _externalAuthenticationProviderSetting = externalAuthenticationProviderSetting;
@@ -87,7 +87,7 @@ namespace Touchstone.ExternalAuthentication.OAuth
                             // its code.
                             if (responseString.IsNotNullOrWhiteSpace() && context.Request.QueryString["state"] == request.State)
                             {
-                                authCodeResponse.Code = AuthClient.ParseAuthCodeFromResponse(responseString);
+                                authCodeResponse.Code = _authClient.ParseAuthCodeFromResponse(responseString);
                             }
                             HttpListenerResponse response = context.Response;
                             // An empty page is returned so the view gets a finished response.

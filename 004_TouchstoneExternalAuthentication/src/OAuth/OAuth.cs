@@ -31,10 +31,10 @@ namespace Touchstone.ExternalAuthentication.OAuth
             var attribute = ResolveFunctionAttribute(System.Reflection.MethodBase.GetCurrentMethod());
             var provider = ResolveServiceProvider(attribute.ProviderType, attribute.Scheme);
             // Form body is built from the TokenRequest's attributed, non-null properties.
-            var paramOri = new OAuthQueryParameterSerializer().Serialize(request, typeof(TokenRequest));
+            var requestParameter = new OAuthQueryParameterSerializer().Serialize(request, typeof(TokenRequest));
             var finalUrl = BuildFullRequestUrl(attribute.Function);
 
-            return provider.RequestAsync(finalUrl, paramOri, null);
+            return provider.RequestAsync(finalUrl, requestParameter, null);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Touchstone.ExternalAuthentication.Twitch
 
         #endregion
 
-        #region Proprties
+        #region Properties
 
         private static readonly ClientSecrets _connectClientSecrets = new ClientSecrets
         {
@@ -59,12 +59,12 @@ namespace Touchstone.ExternalAuthentication.Twitch
                 if (_twitchDataStore == null)
                 {
                     // %LocalAppData%\Nvidia\ShareConnect is created on first use.
-                    var dataStorePathPersonalPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), NvidiaFolder, "ShareConnect");
+                    var dataStoreFolderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), NvidiaFolder, "ShareConnect");
 
-                    if (!Directory.Exists(dataStorePathPersonalPath))
-                        Directory.CreateDirectory(dataStorePathPersonalPath);
+                    if (!Directory.Exists(dataStoreFolderPath))
+                        Directory.CreateDirectory(dataStoreFolderPath);
 
-                    _twitchDataStore = new FileDataStore(Path.Combine(dataStorePathPersonalPath, _fileName), true);
+                    _twitchDataStore = new FileDataStore(Path.Combine(dataStoreFolderPath, _fileName), true);
                 }
                 return _twitchDataStore;
             }

@@ -128,7 +128,7 @@ namespace Touchstone.ExternalAuthentication.Twitch
         {
             var twitchSession = new TwitchSessionInformation();
 
-            var soundCloudWebSettings = new ExternalAuthenticationProviderSettings
+            var twitchWebSettings = new ExternalAuthenticationProviderSettings
             {
                 LoginPath = new Uri(TwitchOauthLoginPath),
                 ContentHeight = TwitchHeight,
@@ -142,7 +142,7 @@ namespace Touchstone.ExternalAuthentication.Twitch
             // not used afterwards.
             var scheduler = TaskScheduler.FromCurrentSynchronizationContext();
 
-            var externalAuthTask = AuthorizationBrokerAsync.AuthorizeAsync(oAuthClient, scopes, externalLoginHost, TwitchAuthConstSettings.TwitchDataStore, soundCloudWebSettings)
+            var externalAuthTask = AuthorizationBrokerAsync.AuthorizeAsync(oAuthClient, scopes, externalLoginHost, TwitchAuthConstSettings.TwitchDataStore, twitchWebSettings)
                                                            .ContinueWith(x =>
                                                             {
                                                                 // Credentials stay null if the broker returned no

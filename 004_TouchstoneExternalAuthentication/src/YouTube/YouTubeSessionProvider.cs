@@ -177,10 +177,9 @@ namespace Touchstone.ExternalAuthentication.YouTube
                         externalLoginHost.RequestLoginBrowserNavigate(loginBrowserNavigationSettings);
                     }, CancellationToken.None, TaskCreationOptions.None, scheduler);
 
-                    // Wait returns true when signalled; the name is the reverse of its meaning.
-                    var waitTimedOut = channelCreationDone.Wait(TimeSpan.FromMinutes(5));
+                    var channelCreationSignalled = channelCreationDone.Wait(TimeSpan.FromMinutes(5));
                     externalLoginHost.ExternalBrowserSourceUpdated -= channelPageShown;
-                    if (!waitTimedOut)
+                    if (!channelCreationSignalled)
                     {
                         _logger.Debug("Cannot create channel on time!");
                         externalLoginHost.CloseExternalLoginWindow();
