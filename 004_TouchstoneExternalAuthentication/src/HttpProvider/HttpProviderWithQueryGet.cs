@@ -30,8 +30,7 @@ namespace Touchstone.ExternalAuthentication.HttpProvider
         {
             var uri = BuildRequestUri(EndPoint, new List<string> {requestUrl,requestParameter}, Scheme);
 
-            var request = BuildRequestMethod("GET", uri, header);
-            return request;
+            return BuildRequestMethod("GET", uri, header);
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace Touchstone.ExternalAuthentication.OAuth
                             }
                             HttpListenerResponse response = context.Response;
                             // An empty page is returned so the view gets a finished response.
-                            var responseBody = $"<HTML><BODY></BODY></HTML>";
+                            var responseBody = "<HTML><BODY></BODY></HTML>";
 
 
                             var buffer = Encoding.UTF8.GetBytes(responseBody);

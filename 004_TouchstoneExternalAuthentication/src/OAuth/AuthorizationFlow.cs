@@ -131,9 +131,7 @@ namespace Touchstone.ExternalAuthentication.OAuth
         /// <returns></returns>
         public AuthorizationCodeRequest CreateAuthorizationCodeRequestUrl()
         {
-            var authorizationUrl = AuthClient.CreateAuthorizationCodeRequest(Scope);
-
-            return authorizationUrl;
+            return AuthClient.CreateAuthorizationCodeRequest(Scope);
         }
 
         /// <summary>
@@ -148,7 +146,7 @@ namespace Touchstone.ExternalAuthentication.OAuth
             var provider = new OAuth(AuthClient);            
 
             var request = AuthClient.CreateTokenRequest(authorizationCodeResponse);            
-            var result = provider.AuthToken(request).ContinueWith(x =>
+            return provider.AuthToken(request).ContinueWith(x =>
             {
                 // A faulted request or an empty body yields null instead of an exception, so
                 // callers must check for null.
@@ -167,8 +165,6 @@ namespace Touchstone.ExternalAuthentication.OAuth
 
                 return null;
             }, cancellationToken);
-
-            return result;
         }
 
         /// <summary>
@@ -184,7 +180,7 @@ namespace Touchstone.ExternalAuthentication.OAuth
             var provider = new OAuth(AuthClient);
             var tokenRequest = AuthClient.CreateRefreshTokenRequest();
 
-            var result = provider.AuthToken(tokenRequest).ContinueWith(x =>
+            return provider.AuthToken(tokenRequest).ContinueWith(x =>
             {
                 // Reading x.Result rethrows a network fault, unlike the exchange path, which
                 // checks IsFaulted first.
@@ -204,8 +200,6 @@ namespace Touchstone.ExternalAuthentication.OAuth
 
                 return null;
             }, taskCancellationToken);
-
-            return result;
         }
 
         /// <summary>

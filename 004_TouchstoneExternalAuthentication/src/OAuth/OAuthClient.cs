@@ -161,7 +161,6 @@ namespace Touchstone.ExternalAuthentication.OAuth
                     // "email","profile" gives " email  profile " after any starting value in
                     // request.Scopes.
                     request.Scopes = scopes
-                        .Cast<string>()
                         .Aggregate(request.Scopes, (current, googleScope) => $"{current} {googleScope} ");
                     request.ResponseType = "code";
                     request.AccessType = "offline";
@@ -185,14 +184,14 @@ namespace Touchstone.ExternalAuthentication.OAuth
                 case OAuthClientType.OAuthClientGoogle:
                 case OAuthClientType.OAuthClientTwitch:
                     // The response is of the form <redirect url>?code=123456&theteststate. This takes the code.
-                    var codeResult = rawAuthCodeWebResponse.Split('=', '&').Select(part => part).Skip(1);
+                    var codeResult = rawAuthCodeWebResponse.Split('=', '&').Skip(1);
                     // Throws InvalidOperationException if the reply holds no '=' or '&'.
                     code = codeResult.First();
                     break;
                 case OAuthClientType.OAuthClientImgur:
                     // Imgur's code is taken as the fourth piece after splitting on '=' and '&', so
                     // the reply must have at least three such separators before it.
-                    var responseParts = rawAuthCodeWebResponse.Split('=', '&').Select(part => part);
+                    var responseParts = rawAuthCodeWebResponse.Split('=', '&');
                     var authCodeResult = responseParts.Skip(3);
                     code = authCodeResult.First();
                     break;

@@ -53,9 +53,7 @@ namespace Touchstone.ExternalAuthentication.Twitch
             // before any request is made.
             header.Add(HttpRequestHeader.Authorization.ToString(), "OAuth " + request.Token.AccessToken);            
 
-            var result = httpProvider.RequestAsync(requestUrl, string.Empty, header);
-
-            return result;
+            return httpProvider.RequestAsync(requestUrl, string.Empty, header);
         }
 
         /// <summary>
@@ -105,7 +103,7 @@ namespace Touchstone.ExternalAuthentication.Twitch
                     {
                         // let's deserialize the user information that comes with the users token
                         var profileResult = JsonConvert.DeserializeObject<TwitchUserResponse>(y.Result.RawResponse);
-                        existingChannel = profileResult.DisplayName == null ? false : true;
+                        existingChannel = profileResult.DisplayName != null;
                     }
                 }
                 catch (Exception)
@@ -134,9 +132,7 @@ namespace Touchstone.ExternalAuthentication.Twitch
             var header = new NameValueCollection();
             header.Add(HttpRequestHeader.Authorization.ToString(), "OAuth " + request.Token.AccessToken);
 
-            var result = httpProvider.RequestAsync(requestUrl, string.Empty, header);
-
-            return result;
+            return httpProvider.RequestAsync(requestUrl, string.Empty, header);
         }
 
         /// <summary>
@@ -150,8 +146,7 @@ namespace Touchstone.ExternalAuthentication.Twitch
             {
                 if (y.Result.RawResponse != null)
                 {                    
-                    var result = JsonConvert.DeserializeObject<TwitchIngestsList>(y.Result.RawResponse);
-                    return result;
+                    return JsonConvert.DeserializeObject<TwitchIngestsList>(y.Result.RawResponse);
                 }
                 return null;
             }, TaskContinuationOptions.OnlyOnRanToCompletion);

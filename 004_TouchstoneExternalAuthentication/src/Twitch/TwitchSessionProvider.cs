@@ -96,10 +96,9 @@ namespace Touchstone.ExternalAuthentication.Twitch
                 _twitchSessionInformation = null;
                 _twitchIngestServerList = null;
 
-                var loadedSessionInfo = sessionInformation;
                 // sessionInformation is null when the user request returned an empty body, and
                 // then there is no session.
-                if (loadedSessionInfo == null)
+                if (sessionInformation == null)
                 {
                     _logger.Info("Twitch session not loaded");
                     return false;
@@ -107,12 +106,12 @@ namespace Touchstone.ExternalAuthentication.Twitch
 
                 // Takes the flow's session, which is the refreshed one if a refresh happened,
                 // rather than x.Result.
-                loadedSessionInfo.Credentials = authFlow.CurrentUserSessionInfo;
+                sessionInformation.Credentials = authFlow.CurrentUserSessionInfo;
 
-                if (loadedSessionInfo.Credentials.Token.AccessToken != null)
+                if (sessionInformation.Credentials.Token.AccessToken != null)
                 {
                     isTwitchSessionActive = true;
-                    _twitchSessionInformation = loadedSessionInfo;
+                    _twitchSessionInformation = sessionInformation;
                     _twitchSessionInformation.SessionConnectionTime = DateTime.UtcNow;
                     _twitchIngestServerList = ingestList;
                 }
@@ -192,18 +191,17 @@ namespace Touchstone.ExternalAuthentication.Twitch
                         Token = result.Token
                     });
 
-                    var loadedSessionInfo = sessionInformation;
                     // A user request with an empty body gives no session information.
-                    if (loadedSessionInfo == null)
+                    if (sessionInformation == null)
                     {
                         return _twitchSessionInformation;
                     }
 
-                    loadedSessionInfo.Credentials = authFlow.CurrentUserSessionInfo;
+                    sessionInformation.Credentials = authFlow.CurrentUserSessionInfo;
 
-                    if (loadedSessionInfo.Credentials.Token.AccessToken != null)
+                    if (sessionInformation.Credentials.Token.AccessToken != null)
                     {
-                        _twitchSessionInformation = loadedSessionInfo;
+                        _twitchSessionInformation = sessionInformation;
                     }
                 }
 
@@ -291,20 +289,19 @@ namespace Touchstone.ExternalAuthentication.Twitch
                         // token.
                         _twitchIngestServerList = null;
 
-                        var loadedSessionInfo = sessionInformation;
                         // A user request with an empty body gives no session to report.
-                        if (loadedSessionInfo == null)
+                        if (sessionInformation == null)
                         {
                             return;
                         }
 
-                        loadedSessionInfo.Credentials = authFlow.CurrentUserSessionInfo;
+                        sessionInformation.Credentials = authFlow.CurrentUserSessionInfo;
 
-                        if (loadedSessionInfo.Credentials.Token.AccessToken != null)
+                        if (sessionInformation.Credentials.Token.AccessToken != null)
                         {
-                            SessionInformation = loadedSessionInfo;
+                            SessionInformation = sessionInformation;
                             // Raised on a worker thread, so UI subscribers must marshal the call.
-                            TwitchSessionChanged(this, new EventArgs<TwitchSessionInformation>(loadedSessionInfo));
+                            TwitchSessionChanged(this, new EventArgs<TwitchSessionInformation>(sessionInformation));
                             
                         }
                     }

@@ -49,7 +49,7 @@ namespace Touchstone.ExternalAuthentication.YouTube
         {
             var authClient = new OAuthClient(OAuthClientType.OAuthClientGoogle, clientSecrets);
             var authorizationFlow = new AuthorizationFlow(authClient, null, null, GfExperienceConstSettings.YouTubeDataStore);
-            var request = authorizationFlow.LoadTokenAsync(CancellationToken.None)
+            return authorizationFlow.LoadTokenAsync(CancellationToken.None)
                 .ContinueWith<bool>(x =>
                 {
                     // A faulted load is reported as false here because this continuation has no
@@ -90,7 +90,6 @@ namespace Touchstone.ExternalAuthentication.YouTube
                     return isLoginDone;
 
                 });
-            return request;
         }
         /// <summary>
         /// Signs in through the embedded browser, then sends the user to channel creation and waits
