@@ -20,7 +20,7 @@ namespace Touchstone.ExternalAuthentication.Imgur
                                                                               "YOUR_CLIENT_SECRET"
                                                                       };
 
-        private static IDataStore _ImgurDataStore;
+        private static IDataStore _imgurDataStore;
 
         /// <summary>
         ///     Gets the connect client secrets.
@@ -45,7 +45,7 @@ namespace Touchstone.ExternalAuthentication.Imgur
             {
                 // The lazy setup is not locked; two threads here at once could create two stores
                 // and two watchers.
-                if ((_ImgurDataStore == null))
+                if ((_imgurDataStore == null))
                 {
                     string directoryPath = Path.Combine(
                                                         System.Environment.GetFolderPath(
@@ -59,9 +59,9 @@ namespace Touchstone.ExternalAuthentication.Imgur
                         Directory.CreateDirectory(directoryPath);
 
                     // fullPath is true because directoryPath is already absolute.
-                    _ImgurDataStore = new FileDataStore(Path.Combine(directoryPath, _fileName), true);
+                    _imgurDataStore = new FileDataStore(Path.Combine(directoryPath, _fileName), true);
                 }
-                return _ImgurDataStore;
+                return _imgurDataStore;
             }
         }
     }

@@ -20,7 +20,7 @@ namespace Touchstone.ExternalAuthentication.Imgur
         private const int ImgurWidth = 857;
         private const int ImgurHeight = 850;
 
-        private ImgurSessionInformation _ImgurSessionInformation;
+        private ImgurSessionInformation _imgurSessionInformation;
 
         /// <summary>
         /// Call once; each call adds the handlers again and duplicates every event.
@@ -66,7 +66,7 @@ namespace Touchstone.ExternalAuthentication.Imgur
                                                                    if (imgurSession.Session.Token.AccessToken != null)
                                                                    {
                                                                        isImgurSessionAlreadyPresent = true;
-                                                                       _ImgurSessionInformation = imgurSession;
+                                                                       _imgurSessionInformation = imgurSession;
                                                                    }
                                                                    
                                                                    _logger.InfoFormat("Imgur session is {0}",
@@ -138,7 +138,7 @@ namespace Touchstone.ExternalAuthentication.Imgur
         {
             get
             {
-                if ((_ImgurSessionInformation != null && _ImgurSessionInformation.Session.IsSessionExpired()))
+                if ((_imgurSessionInformation != null && _imgurSessionInformation.Session.IsSessionExpired()))
                 {
                     var client = new OAuthClient(OAuthClientType.OAuthClientImgur,
                                                  ImgurConstSettings.ConnectClientSecrets);
@@ -153,14 +153,14 @@ namespace Touchstone.ExternalAuthentication.Imgur
                                          .Result;
                     if ((sessionInformation != null && sessionInformation.Token.AccessToken != null))
                     {
-                        _ImgurSessionInformation = new ImgurSessionInformation();
-                        _ImgurSessionInformation.Session = authorizationFlow.CurrentUserSessionInfo;
+                        _imgurSessionInformation = new ImgurSessionInformation();
+                        _imgurSessionInformation.Session = authorizationFlow.CurrentUserSessionInfo;
                     }
 
                 }
-                return _ImgurSessionInformation;
+                return _imgurSessionInformation;
             }
-            private set { _ImgurSessionInformation = value; }
+            private set { _imgurSessionInformation = value; }
         }
 
         /// <summary>
